@@ -3,14 +3,13 @@ using MudBlazor;
 using Velranex.Core.Interfaces.Services;
 using Velranex.RecursiveInput.Models.AbstractBases;
 using Velranex.RecursiveInput.Models.InformationalComponents;
-using Velranex.RecursiveInput.Models.InputComponents.ButtonInputComponent;
-using Velranex.RecursiveInput.Views.Controls.SchemaDialog;
+using static Velranex.RecursiveInput.Models.InputComponents.ButtonInputComponent;
+using static Velranex.RecursiveInput.Views.Controls.SchemaDialog;
 using Velranex.Core.Shared.User;
 using Velranex.Form.Models.Instance;
 using Velranex.Form.Shared;
 using Velranex.Core.Models.Technical.Query;
 using Velranex.Core.Models.User;
-using Velranex.Core.Models.Extensions;
 using Velranex.Form.Models.Language;
 using Velranex.Core.Models.Language;
 
@@ -61,7 +60,7 @@ public partial class ExtendedFormDialog
     {
         defaultSchema = new LabelComponent
         {
-            Title = localization.GetLocalizedString<CoreLanguageModel>(x => x.General.LoadPleaseWait)
+            Title = localization.GetString<CoreLanguageModel>(x => x.General.LoadPleaseWait)
         };
 
         // Modal dialog does not disappear by exiting the backdrop.
@@ -69,7 +68,7 @@ public partial class ExtendedFormDialog
         {
             // Clicking the backdrop does not close the dialog; it closes only through Cancel or an
             // accepted decision, so an unsent approval is not lost by a stray click.
-            MudDialog.Options.DisableBackdropClick = true;
+            MudDialog.Options.BackdropClick = false;
             MudDialog.Options.Position = DialogPosition.TopCenter;
             MudDialog.SetOptions(MudDialog.Options);
         }

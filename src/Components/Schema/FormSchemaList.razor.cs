@@ -12,7 +12,6 @@ using Velranex.Core.Models.UI;
 using Velranex.Core.Shared.UI;
 using Velranex.Core.Views.Components.Base;
 using Velranex.Core.Views.Components.DataGrid;
-using Velranex.Core.Views.Components.Forms.Fields;
 using Velranex.Core.Views.Components.General.EnumSelect;
 using Velranex.Core.Views.Plugin;
 using Velranex.Core.Views.Plugin.DataGrid;

@@ -2,16 +2,12 @@ using Velranex.Core.Interfaces.Services;
 using Velranex.Core.Models.User;
 using Velranex.Core.Views.ViewLogic;
 using Velranex.Core.Views.Components.Base;
-using Velranex.Form.Models.Definition;
 using Velranex.Form.Models.Instance;
 using Velranex.Form.Shared;
 using Microsoft.AspNetCore.Components;
 using Velranex.Form.Interfaces.Services;
-using Velranex.Core.Shared.ResultTypes;
-using Velranex.Core.Models.DataTable;
 using Velranex.Form.Models.Language;
 using Velranex.Core.Models.General;
-using Velranex.Form.Models.Results;
 
 using Velranex.Core.Models.General.BaseClasses;
 using Velranex.Reporting.Interfaces;
@@ -115,8 +111,8 @@ namespace Velranex.Form.Views.Components.Schema.CreateInstanceSteps
                 grid.AddAttribute(15, "ChildContent", (RenderFragment)(item =>
                 {
                     item.OpenComponent<MudCheckBox<bool>>(16);
-                    item.AddAttribute(17, "Checked", taskNeeded);
-                    item.AddAttribute(18, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => { taskNeeded = value; }));
+                    item.AddAttribute(17, "Value", taskNeeded);
+                    item.AddAttribute(18, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { taskNeeded = value; }));
                     item.AddAttribute(19, "ChildContent", (RenderFragment)(content =>
                     {
                         content.AddContent(20, localization.GetString<FormLanguageModel>(x => x.Schema.CreateInstanceDialog.SummaryStep.TaskNeeded));
@@ -163,8 +159,8 @@ namespace Velranex.Form.Views.Components.Schema.CreateInstanceSteps
                     grid.AddAttribute(43, "ChildContent", (RenderFragment)(item =>
                     {
                         item.OpenComponent<MudCheckBox<bool>>(44);
-                        item.AddAttribute(45, "Checked", hardDeadline);
-                        item.AddAttribute(46, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => { hardDeadline = value; }));
+                        item.AddAttribute(45, "Value", hardDeadline);
+                        item.AddAttribute(46, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => { hardDeadline = value; }));
                         item.AddAttribute(47, "ChildContent", (RenderFragment)(content =>
                         {
                             content.OpenComponent<MudText>(48);
