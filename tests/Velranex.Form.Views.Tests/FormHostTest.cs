@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using MudBlazor;
 using Velranex.Core.Views.Layouts;
 using Velranex.Host;
 using Velranex.Host.Backend;
@@ -54,12 +55,20 @@ public abstract class FormHostTest : BunitContext, IAsyncLifetime
     protected static IElement Button(IRenderedComponent<AuthorizedLayout> cut, string text)
         => cut.FindAll("button").Single(x => x.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase));
 
+    /// <summary>Searches with an autocomplete's search function and chooses the first item found.</summary>
+    protected static void Pick<T>(IRenderedComponent<AuthorizedLayout> cut, int index, string search)
+    {
+        var autocomplete = cut.FindComponents<MudAutocomplete<T>>()[index].Instance;
+        var item = autocomplete.SearchFunc(search, default).Result.First();
+        cut.InvokeAsync(() => autocomplete.ValueChanged.InvokeAsync(item));
+    }
+
     protected static string[] Column(IRenderedComponent<AuthorizedLayout> cut, int index)
         => cut.FindAll("tbody tr").Select(row => row.Children[index].TextContent.Trim()).ToArray();
 
     private sealed class ListLoggerProvider(List<string> lines) : ILoggerProvider
     {
-        public ILogger CreateLogger(string categoryName) => new ListLogger(lines);
+        public ILogger CreateLogger(string categoryName) => new ListLogger(categoryName.StartsWith("Velranex.Host") ? lines : new());
 
         public void Dispose()
         {

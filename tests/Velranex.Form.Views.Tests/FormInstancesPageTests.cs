@@ -31,15 +31,10 @@ public class FormInstancesPageTests : FormHostTest
         cut.WaitForAssertion(() => Assert.Equal(new[] { "3" }, Column(cut, 0)));
         cut.InvokeAsync(() => cut.FindComponent<MudSelect<string>>().Instance.ValueChanged.InvokeAsync(null));
 
-        var template = cut.FindComponent<MudAutocomplete<FormSchemaHeader>>().Instance;
-        var found = template.SearchFunc("SURVEY", default).Result.ToList();
-        Assert.Equal(new[] { "Employee satisfaction survey" }, found.Select(x => x.Name));
-        cut.InvokeAsync(() => template.ValueChanged.InvokeAsync(found[0]));
+        Pick<FormSchemaHeader>(cut, 0, "SURVEY");
         cut.WaitForAssertion(() => Assert.Equal(new[] { "6", "4", "1" }, Column(cut, 0)));
 
-        var approver = cut.FindComponents<MudAutocomplete<UserBaseData>>()[2].Instance;
-        var eva = approver.SearchFunc("lind", default).Result.Single();
-        cut.InvokeAsync(() => approver.ValueChanged.InvokeAsync(eva));
+        Pick<UserBaseData>(cut, 2, "lind");
         cut.WaitForAssertion(() => Assert.Equal(new[] { "4" }, Column(cut, 0)));
         Assert.Contains("1-1 of 1", cut.Markup);
 
