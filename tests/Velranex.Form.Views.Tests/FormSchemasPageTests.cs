@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using Velranex.Core.Models.UI;
+using Velranex.Form.Models.Schema;
 using Velranex.Form.Models.UI;
 using Velranex.Form.Shared;
 using Velranex.Form.Views.Pages;
@@ -17,17 +18,25 @@ public class FormSchemasPageTests : FormHostTest
         var cut = RenderInLayout<FormSchemas>();
         cut.WaitForAssertion(() => Assert.Equal(new[] { "3", "2", "1" }, Column(cut, 0)));
         Assert.Equal(new[] { "Registration", "Evaluation", "Survey" }, Column(cut, 4));
+        cut.Find("th .mud-table-sort-label").Click();
+        cut.Find("th .mud-table-sort-label").Click();
+        cut.WaitForAssertion(() => Assert.Equal(new[] { "1", "2", "3" }, Column(cut, 0)));
+        Store.Schemas.Add(new FormSchema { EntryId = 4, Name = "Exit interview" });
+        cut.Find(".mud-icon-button").Click();
+        cut.WaitForAssertion(() => Assert.Equal(new[] { "1", "2", "3", "4" }, Column(cut, 0)));
+        Store.Schemas.RemoveAll(x => x.EntryId == 4);
 
         cut.FindAll(".mud-expand-panel input")[1].Input("REVIEW");
         cut.WaitForAssertion(() => Assert.Equal(new[] { "2" }, Column(cut, 0)));
         Assert.Contains("1-1 of 1", cut.Markup);
 
         cut.FindAll(".mud-expand-panel input")[1].Input("");
+        cut.WaitForAssertion(() => Assert.Equal(3, cut.FindAll("tbody tr").Count));
         cut.FindAll(".mud-expand-panel input")[0].Input("1");
         cut.WaitForAssertion(() => Assert.Equal(new[] { "1" }, Column(cut, 0)));
 
         cut.FindAll(".mud-expand-panel input")[0].Input("");
-        cut.WaitForAssertion(() => Assert.Equal(new[] { "3", "2", "1" }, Column(cut, 0)));
+        cut.WaitForAssertion(() => Assert.Equal(new[] { "1", "2", "3" }, Column(cut, 0)));
         var typeSelect = cut.FindComponent<MudSelect<FormType?>>();
         cut.InvokeAsync(() => typeSelect.Instance.ValueChanged.InvokeAsync(FormType.Evaluation));
         cut.WaitForAssertion(() => Assert.Equal(new[] { "2" }, Column(cut, 0)));
