@@ -76,28 +76,19 @@ namespace Velranex.Host.Backend
                 schema = FormStore.Copy(store.Schemas.FirstOrDefault(x => x.EntryId == id));
             }
             var callback = schema is null ? onLogicError : onSuccess;
-            if (callback != null)
-            {
-                await callback(new BackendResult<FormSchema> { IsLogicError = schema is null, Data = schema });
-            }
+            await (callback?.Invoke(new BackendResult<FormSchema> { IsLogicError = schema is null, Data = schema }) ?? Task.CompletedTask);
             return schema;
         }
 
         /// <inheritdoc/>
         public async Task<bool> Delete(int id, Func<BackendResult, Task> onSuccess)
         {
-            lock (store.Sync)
+            if (!store.Remove(store.Schemas, id))
             {
-                if (store.Schemas.RemoveAll(x => x.EntryId == id) == 0)
-                {
-                    return false;
-                }
+                return false;
             }
             logger.LogInformation("Deleted form template {EntryId}", id);
-            if (onSuccess != null)
-            {
-                await onSuccess(new BackendResult());
-            }
+            await (onSuccess?.Invoke(new BackendResult()) ?? Task.CompletedTask);
             return true;
         }
     }
@@ -164,10 +155,7 @@ namespace Velranex.Host.Backend
                 return null;
             }
             logger.LogInformation("Created forms {EntryIds}", string.Join(", ", created.Select(x => x.EntryId)));
-            if (onSuccess != null)
-            {
-                await onSuccess(new BackendResult<IEnumerable<FormInstanceHeader>> { Data = created });
-            }
+            await (onSuccess?.Invoke(new BackendResult<IEnumerable<FormInstanceHeader>> { Data = created }) ?? Task.CompletedTask);
             return created;
         }
 
@@ -207,10 +195,7 @@ namespace Velranex.Host.Backend
             }
             var failed = result.ValidationResults.Count > 0;
             var callback = failed ? onLogicError : onSuccess;
-            if (callback != null)
-            {
-                await callback(new BackendResult<FillFormInstance> { IsLogicError = failed, Data = result });
-            }
+            await (callback?.Invoke(new BackendResult<FillFormInstance> { IsLogicError = failed, Data = result }) ?? Task.CompletedTask);
             return failed ? null : result;
         }
 
@@ -238,18 +223,12 @@ namespace Velranex.Host.Backend
         /// <inheritdoc/>
         public async Task<bool> Delete(int id, Func<BackendResult, Task> onSuccess)
         {
-            lock (store.Sync)
+            if (!store.Remove(store.Instances, id))
             {
-                if (store.Instances.RemoveAll(x => x.EntryId == id) == 0)
-                {
-                    return false;
-                }
+                return false;
             }
             logger.LogInformation("Deleted form {EntryId}", id);
-            if (onSuccess != null)
-            {
-                await onSuccess(new BackendResult());
-            }
+            await (onSuccess?.Invoke(new BackendResult()) ?? Task.CompletedTask);
             return true;
         }
 
@@ -306,10 +285,7 @@ namespace Velranex.Host.Backend
                 return null;
             }
             logger.LogInformation("Created forms {EntryIds}", string.Join(", ", created.Select(x => x.EntryId)));
-            if (onSuccess != null)
-            {
-                await onSuccess(new BackendResult<int> { Data = created.Count });
-            }
+            await (onSuccess?.Invoke(new BackendResult<int> { Data = created.Count }) ?? Task.CompletedTask);
             return created.Count;
         }
 
