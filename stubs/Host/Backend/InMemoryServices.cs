@@ -107,8 +107,9 @@ namespace Velranex.Host.Backend
         {
             lock (store.Sync)
             {
-                var headers = store.Instances.Select(x => store.ToHeader(x, withSchema, withUsers));
-                return Task.FromResult<IEnumerable<FormInstanceHeader>>(QueryRunner.Apply(headers, query, SpecialFilter));
+                var page = QueryRunner.Apply(store.Instances.Cast<FormInstanceHeader>(), query, SpecialFilter);
+                return Task.FromResult<IEnumerable<FormInstanceHeader>>(
+                    page.Select(x => store.ToHeader((FormInstance)x, withSchema, withUsers)).ToList());
             }
         }
 
