@@ -16,17 +16,17 @@ public class BulkWizardTests : FormHostTest
         MudSelect<string> Select(int index) => cut.FindComponents<MudSelect<string>>()[index].Instance;
 
         Pick<FormSchemaHeader>(cut, 0, "survey");
-        cut.InvokeAsync(() => Select(0).ValueChanged.InvokeAsync("FpUser"));
+        cut.InvokeAsync(() => Select(0).ValueChanged.InvokeAsync("FpUser")).Wait();
         cut.WaitForAssertion(() => Assert.False(NextEnabled()));
-        cut.InvokeAsync(() => Select(1).SelectedValuesChanged.InvokeAsync(new[] { "Department" }));
+        cut.InvokeAsync(() => Select(1).SelectedValuesChanged.InvokeAsync(new[] { "Department" })).Wait();
         Assert.False(NextEnabled());
-        cut.InvokeAsync(() => Select(1).SelectedValuesChanged.InvokeAsync(new[] { "EntryId", "Department" }));
+        cut.InvokeAsync(() => Select(1).SelectedValuesChanged.InvokeAsync(new[] { "EntryId", "Department" })).Wait();
         cut.WaitForAssertion(() => Assert.True(NextEnabled()));
 
         Button(cut, "Add condition").Click();
         cut.WaitForAssertion(() => Assert.False(NextEnabled()));
-        cut.InvokeAsync(() => Select(1).ValueChanged.InvokeAsync("Department"));
-        cut.InvokeAsync(() => cut.FindComponent<MudSelect<SpreadsheetOperator?>>().Instance.ValueChanged.InvokeAsync(SpreadsheetOperator.Equal));
+        cut.InvokeAsync(() => Select(1).ValueChanged.InvokeAsync("Department")).Wait();
+        cut.InvokeAsync(() => cut.FindComponent<MudSelect<SpreadsheetOperator?>>().Instance.ValueChanged.InvokeAsync(SpreadsheetOperator.Equal)).Wait();
         Assert.False(NextEnabled());
         cut.FindComponent<MudTextField<string>>().Find("input").Change("it");
         cut.WaitForAssertion(() => Assert.True(NextEnabled()));

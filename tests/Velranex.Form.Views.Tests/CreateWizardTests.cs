@@ -30,8 +30,8 @@ public class CreateWizardTests : FormHostTest
         Pick<UserBaseData>(cut, 1, "eva");
         cut.WaitForAssertion(() => Assert.Contains("The form is sent to 2 users", cut.Markup));
         cut.Find("input[type=checkbox]").Change(true);
-        cut.InvokeAsync(() => cut.FindComponents<MudDatePicker>()[1].Instance.DateChanged.InvokeAsync(new DateTime(2027, 1, 15)));
-        cut.InvokeAsync(() => cut.FindComponents<MudTimePicker>()[1].Instance.TimeChanged.InvokeAsync(new TimeSpan(16, 30, 0)));
+        cut.InvokeAsync(() => cut.FindComponents<MudDatePicker>()[1].Instance.DateChanged.InvokeAsync(new DateTime(2027, 1, 15))).Wait();
+        cut.InvokeAsync(() => cut.FindComponents<MudTimePicker>()[1].Instance.TimeChanged.InvokeAsync(new TimeSpan(16, 30, 0))).Wait();
         cut.FindAll("input[type=checkbox]")[1].Change(true);
         Button(cut, "Send").Click();
 
@@ -47,7 +47,7 @@ public class CreateWizardTests : FormHostTest
         Pick<UserBaseData>(cut, 0, "david");
         cut.WaitForAssertion(() => Button(cut, "Next").Click());
         cut.Find("input[type=checkbox]").Change(true);
-        cut.InvokeAsync(() => cut.FindComponents<MudDatePicker>()[0].Instance.DateChanged.InvokeAsync(new DateTime(2027, 1, 4)));
+        cut.InvokeAsync(() => cut.FindComponents<MudDatePicker>()[0].Instance.DateChanged.InvokeAsync(new DateTime(2027, 1, 4))).Wait();
         cut.Find("input[type=checkbox]").Change(false);
         Assert.Empty(cut.FindComponents<MudDatePicker>());
         Button(cut, "Send").Click();
@@ -66,7 +66,7 @@ public class CreateWizardTests : FormHostTest
         cut.WaitForAssertion(() => Assert.True(NextEnabled(cut)));
         Button(cut, "Back").Click();
 
-        cut.InvokeAsync(() => cut.FindComponent<MudAutocomplete<FormSchemaHeader>>().Instance.ValueChanged.InvokeAsync(null));
+        cut.InvokeAsync(() => cut.FindComponent<MudAutocomplete<FormSchemaHeader>>().Instance.ValueChanged.InvokeAsync(null)).Wait();
         cut.WaitForAssertion(() => Assert.False(NextEnabled(cut)));
         Pick<FormSchemaHeader>(cut, 0, "survey");
         cut.WaitForAssertion(() => Button(cut, "Next").Click());

@@ -60,7 +60,7 @@ public abstract class FormHostTest : BunitContext, IAsyncLifetime
     {
         var autocomplete = cut.FindComponents<MudAutocomplete<T>>()[index].Instance;
         var item = autocomplete.SearchFunc(search, default).Result.First();
-        cut.InvokeAsync(() => autocomplete.ValueChanged.InvokeAsync(item));
+        cut.InvokeAsync(() => autocomplete.ValueChanged.InvokeAsync(item)).Wait();
     }
 
     protected static string[] Column(IRenderedComponent<AuthorizedLayout> cut, int index)

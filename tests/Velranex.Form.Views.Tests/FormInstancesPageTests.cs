@@ -27,9 +27,9 @@ public class FormInstancesPageTests : FormHostTest
         Assert.Equal("3", Column(cut, 1)[3]);
         Assert.Equal("Frank Moser, IT", Column(cut, 3)[1]);
 
-        cut.InvokeAsync(() => cut.FindComponent<MudSelect<string>>().Instance.ValueChanged.InvokeAsync("Closed"));
+        cut.InvokeAsync(() => cut.FindComponent<MudSelect<string>>().Instance.ValueChanged.InvokeAsync("Closed")).Wait();
         cut.WaitForAssertion(() => Assert.Equal(new[] { "3" }, Column(cut, 0)));
-        cut.InvokeAsync(() => cut.FindComponent<MudSelect<string>>().Instance.ValueChanged.InvokeAsync(null));
+        cut.InvokeAsync(() => cut.FindComponent<MudSelect<string>>().Instance.ValueChanged.InvokeAsync(null)).Wait();
 
         Pick<FormSchemaHeader>(cut, 0, "SURVEY");
         cut.WaitForAssertion(() => Assert.Equal(new[] { "6", "4", "1" }, Column(cut, 0)));

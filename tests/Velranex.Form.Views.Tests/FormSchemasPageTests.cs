@@ -38,7 +38,7 @@ public class FormSchemasPageTests : FormHostTest
         cut.FindAll(".mud-expand-panel input")[0].Input("");
         cut.WaitForAssertion(() => Assert.Equal(new[] { "1", "2", "3" }, Column(cut, 0)));
         var typeSelect = cut.FindComponent<MudSelect<FormType?>>();
-        cut.InvokeAsync(() => typeSelect.Instance.ValueChanged.InvokeAsync(FormType.Evaluation));
+        cut.InvokeAsync(() => typeSelect.Instance.ValueChanged.InvokeAsync(FormType.Evaluation)).Wait();
         cut.WaitForAssertion(() => Assert.Equal(new[] { "2" }, Column(cut, 0)));
     }
 
