@@ -310,11 +310,13 @@ public class CreateFormInstance : UiElement
     }
 
     /// <summary>
-    /// Called from SummaryStep after a successful send. It reuses the clear path of
-    /// SelectedFormSchemaChanged instead of duplicating it.
+    /// Called from SummaryStep after a successful send. It clears the subject and approver and
+    /// reuses the clear path of SelectedFormSchemaChanged instead of duplicating it.
     /// </summary>
     private void Reset()
     {
+        SelectedSubjectUser = null;
+        SelectedApproverUser = null;
         SelectedFormSchemaChanged(null);
     }
 

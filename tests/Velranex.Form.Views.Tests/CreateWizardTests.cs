@@ -46,13 +46,14 @@ public class CreateWizardTests : FormHostTest
         cut.WaitForAssertion(() => Button(cut, "Next").Click());
         Pick<UserBaseData>(cut, 0, "david");
         cut.WaitForAssertion(() => Button(cut, "Next").Click());
+        cut.WaitForAssertion(() => Assert.All(cut.FindComponents<MudAutocomplete<UserBaseData>>(), x => Assert.Null(x.Instance.Value)));
         cut.Find("input[type=checkbox]").Change(true);
         cut.InvokeAsync(() => cut.FindComponents<MudDatePicker>()[0].Instance.DateChanged.InvokeAsync(new DateTime(2027, 1, 4))).Wait();
         cut.Find("input[type=checkbox]").Change(false);
         Assert.Empty(cut.FindComponents<MudDatePicker>());
         Button(cut, "Send").Click();
 
-        cut.WaitForAssertion(() => Assert.Contains(Logs, x => x.Contains("\"assigneeId\":4,\"evaluatorId\":5,\"subjectId\":6}],\"taskNeeded\":false,\"startTime\":null,\"deadline\":null,\"hardDeadline\":null")));
+        cut.WaitForAssertion(() => Assert.Contains(Logs, x => x.Contains("\"assigneeId\":4,\"evaluatorId\":null,\"subjectId\":null}],\"taskNeeded\":false,\"startTime\":null,\"deadline\":null,\"hardDeadline\":null")));
         Assert.Equal(3, Store.Instances.Single(x => x.EntryId == 9).SchemaId);
     }
 
