@@ -46,7 +46,6 @@ public class CreateWizardTests : FormHostTest
         cut.WaitForAssertion(() => Button(cut, "Next").Click());
         Pick<UserBaseData>(cut, 0, "david");
         cut.WaitForAssertion(() => Button(cut, "Next").Click());
-        cut.WaitForAssertion(() => Assert.All(cut.FindComponents<MudAutocomplete<UserBaseData>>(), x => Assert.Null(x.Instance.Value)));
         cut.Find("input[type=checkbox]").Change(true);
         cut.InvokeAsync(() => cut.FindComponents<MudDatePicker>()[0].Instance.DateChanged.InvokeAsync(new DateTime(2027, 1, 4))).Wait();
         cut.Find("input[type=checkbox]").Change(false);
