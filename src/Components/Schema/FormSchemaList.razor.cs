@@ -102,8 +102,7 @@ namespace Velranex.Form.Views.Components.Schema
         {
             // The page read and the count both go through ComplexQueryBuilder, so the row count
             // matches the filtered rows.
-            var data = await schemaService.GetSchemaHeader(ComplexQueryBuilder(query));
-            return data;
+            return await schemaService.GetSchemaHeader(ComplexQueryBuilder(query));
         }
 
         /// <summary>
@@ -111,33 +110,31 @@ namespace Velranex.Form.Views.Components.Schema
         /// </summary>
         private async Task<int> CountEntities(QueryObject query)
         {
-            var data = await schemaService.GetCount(ComplexQueryBuilder(query));
             // The grid expects an int count, so the service result is cast to one here.
-            return (int)data;
+            return (int)await schemaService.GetCount(ComplexQueryBuilder(query));
         }
 
         private QueryObject ComplexQueryBuilder(QueryObject query)
         {
             // Filters are added to the query object passed in; this does not build a separate
             // copy.
-            var resultQuery = query;
             if (!string.IsNullOrEmpty(filterId))
             {
                 // The identifier must match exactly, while the title below matches any part of the
                 // name.
-                resultQuery.AddFilter(nameof(FormSchemaHeader.EntryId), filterId, FilterType.Equal);
+                query.AddFilter(nameof(FormSchemaHeader.EntryId), filterId, FilterType.Equal);
             }
             if (!string.IsNullOrEmpty(filterName))
             {
-                resultQuery.AddFilter(nameof(FormSchemaHeader.Name), filterName, FilterType.Contains);
+                query.AddFilter(nameof(FormSchemaHeader.Name), filterName, FilterType.Contains);
             }
             // A null type means no type filter, so templates of every type are listed.
             if (filterType != null)
             {
-                resultQuery.AddFilter(nameof(FormSchemaHeader.Type), filterType, FilterType.Equal);
+                query.AddFilter(nameof(FormSchemaHeader.Type), filterType, FilterType.Equal);
             }
 
-            return resultQuery;
+            return query;
         }
 
         /// <summary>
