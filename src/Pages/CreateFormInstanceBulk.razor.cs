@@ -103,15 +103,15 @@ public class CreateFormInstanceBulk : UiElement
         if (this.RenderInCurrentScope)
         {
             __builder.OpenComponent<Velranex.Core.Views.Components.Wizard.Wizard>(0);
-            __builder.AddAttribute(1, "Title", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<FormLanguageModel>((x => x.Schema.CreateInstanceDialog.WizardTitle))));
-            __builder.AddAttribute(2, "HideDoneButton", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-            __builder.AddAttribute(3, "ActiveStepColor", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Color>(Color.Info));
+            __builder.AddAttribute(1, "Title", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<FormLanguageModel>(x => x.Schema.CreateInstanceDialog.WizardTitle)));
+            __builder.AddAttribute(2, "HideDoneButton", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+            __builder.AddAttribute(3, "ActiveStepColor", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Color>(Color.Info));
             // Two-way binding: the wizard reports its current step back, and the severity calls
             // below act on the step held here.
-            __builder.AddAttribute(4, "ActiveStep", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<WizardStep>(this.activestep));
-            __builder.AddAttribute(5, "ActiveStepChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<WizardStep>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<WizardStep>(
-             (object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(
-              (object)this, __value =>
+            __builder.AddAttribute(4, "ActiveStep", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<WizardStep>(this.activestep));
+            __builder.AddAttribute(5, "ActiveStepChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<WizardStep>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<WizardStep>(
+             this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(
+              this, __value =>
               {
                   this.activestep = __value;
                   return;
@@ -123,36 +123,36 @@ public class CreateFormInstanceBulk : UiElement
                 // The first step can only move forward once a template is chosen and the editor
                 // has produced a query that passed validation. The validity flag is refreshed only
                 // when the query changes, so picking a template does not re-run validation.
-                __builder2.AddAttribute(8, "CanGoForward", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>((object)this.selectedSchema != null && (object)this.userFilter != null && this.userFilterIsValid));
-                __builder2.AddAttribute(9, "Description", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<FormLanguageModel>((x => x.Schema.CreateInstanceDialog.FilterUserStepTitle))));
+                __builder2.AddAttribute(8, "CanGoForward", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(this.selectedSchema != null && this.userFilter != null && this.userFilterIsValid));
+                __builder2.AddAttribute(9, "Description", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<FormLanguageModel>(x => x.Schema.CreateInstanceDialog.FilterUserStepTitle)));
                 __builder2.AddAttribute(10, "ChildContent",(RenderFragment)((__builder3) =>
                     {
                         __builder3.OpenComponent<MudBlazor.MudGrid>(11);
-                        __builder3.AddAttribute(12, "Justify", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Justify>(Justify.Center));
-                        __builder3.AddAttribute(13, "Class", (object)"mx-2");
+                        __builder3.AddAttribute(12, "Justify", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Justify>(Justify.Center));
+                        __builder3.AddAttribute(13, "Class", "mx-2");
                         __builder3.AddAttribute(14,
                             "ChildContent",
                             (RenderFragment)(__builder4 =>
                                 {
                                     __builder4.OpenComponent<MudBlazor.MudItem>(15);
-                                    __builder4.AddAttribute(16, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                                    __builder4.AddAttribute(16, "xs", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
                                     __builder4.AddAttribute(17,
                                         "ChildContent",
                                         (RenderFragment)(__builder5 =>
                                             {
                                                 __builder5.OpenComponent<Velranex.Core.Views.Components.General.Autocomplete<FormSchemaHeader, FormSchemaHeader>>(18);
-                                                __builder5.AddAttribute(19, "Variant", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Variant>(Variant.Outlined));
-                                                __builder5.AddAttribute(20, "Margin", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Margin>(Margin.Dense));
-                                                __builder5.AddAttribute(21, "SelectedValue", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<FormSchemaHeader>(this.selectedSchema));
-                                                __builder5.AddAttribute(22, "SelectedValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<FormSchemaHeader>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<FormSchemaHeader>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Action<FormSchemaHeader>>((Action<FormSchemaHeader>)(this.SelectedFormSchemaChanged)))));
-                                                __builder5.AddAttribute(23, "SelectionMode", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<VelranexSelectionMode>(VelranexSelectionMode.Single));
-                                                __builder5.AddAttribute(24, "Required", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                                                __builder5.AddAttribute(25, "Label", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<FormLanguageModel>((x => x.Schema.List.Title))));
-                                                __builder5.AddAttribute(26, "RequiredError", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<CoreLanguageModel>((x => x.General.MustBeFilled))));
-                                                __builder5.AddAttribute(27, "Clearable", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                                                __builder5.AddAttribute(28, "SearchFunc", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Func<string, Task<IEnumerable<FormSchemaHeader>>>>(new System.Func<string, Task<IEnumerable<FormSchemaHeader>>>(this.SearchSchemaHeader)));
-                                                __builder5.AddAttribute(29, "ErrorText", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<CoreLanguageModel>((x => x.General.MustBeFilled))));
-                                                __builder5.AddAttribute(30,"Placeholder", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<CoreLanguageModel>((x => x.General.PleaseSelect))));
+                                                __builder5.AddAttribute(19, "Variant", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Variant>(Variant.Outlined));
+                                                __builder5.AddAttribute(20, "Margin", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Margin>(Margin.Dense));
+                                                __builder5.AddAttribute(21, "SelectedValue", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<FormSchemaHeader>(this.selectedSchema));
+                                                __builder5.AddAttribute(22, "SelectedValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<FormSchemaHeader>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<FormSchemaHeader>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Action<FormSchemaHeader>>(this.SelectedFormSchemaChanged))));
+                                                __builder5.AddAttribute(23, "SelectionMode", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<VelranexSelectionMode>(VelranexSelectionMode.Single));
+                                                __builder5.AddAttribute(24, "Required", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                                                __builder5.AddAttribute(25, "Label", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<FormLanguageModel>(x => x.Schema.List.Title)));
+                                                __builder5.AddAttribute(26, "RequiredError", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<CoreLanguageModel>(x => x.General.MustBeFilled)));
+                                                __builder5.AddAttribute(27, "Clearable", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                                                __builder5.AddAttribute(28, "SearchFunc", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Func<string, Task<IEnumerable<FormSchemaHeader>>>>(new System.Func<string, Task<IEnumerable<FormSchemaHeader>>>(this.SearchSchemaHeader)));
+                                                __builder5.AddAttribute(29, "ErrorText", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<CoreLanguageModel>(x => x.General.MustBeFilled)));
+                                                __builder5.AddAttribute(30,"Placeholder", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<CoreLanguageModel>(x => x.General.PleaseSelect)));
                                                 // A null item gives null text, so nothing is shown.
                                                 // For a chosen header the ?? keeps the text from
                                                 // being null, even when the name cannot be resolved.
@@ -166,10 +166,10 @@ public class CreateFormInstanceBulk : UiElement
                         __builder3.CloseComponent();
                         __builder3.AddMarkupContent(32, "\r\n\r\n                ");
                         __builder3.OpenComponent<SpreadSheetQueryEditor>(33);
-                        __builder3.AddAttribute(34, "RequiredOutputTypeAndColumns", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<List<Velranex.Reporting.Models.Query.RequiredOutputTypeAndColumns>>(this.requiredTypesAndColumns));
-                        __builder3.AddAttribute(35, "ShowDataset", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
+                        __builder3.AddAttribute(34, "RequiredOutputTypeAndColumns", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<List<Velranex.Reporting.Models.Query.RequiredOutputTypeAndColumns>>(this.requiredTypesAndColumns));
+                        __builder3.AddAttribute(35, "ShowDataset", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
                         __builder3.AddAttribute(36, "QueryChanged",
-                            (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<SpreadsheetQuery>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<SpreadsheetQuery>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Action<SpreadsheetQuery>>(new System.Action<SpreadsheetQuery>(this.UserFilterChanged)))));
+                            Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<SpreadsheetQuery>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<SpreadsheetQuery>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Action<SpreadsheetQuery>>(new System.Action<SpreadsheetQuery>(this.UserFilterChanged)))));
                         __builder3.AddComponentReferenceCapture(37, (object __value) =>
                         {
                             this.queryEditor = (SpreadSheetQueryEditor)__value;
@@ -184,13 +184,13 @@ public class CreateFormInstanceBulk : UiElement
                 __builder2.OpenComponent<Velranex.Core.Views.Components.Wizard.WizardStep>(39);
                 // Moving on from the selection step is always allowed, even with no users picked.
                 // In that case the summary step gets an empty list.
-                __builder2.AddAttribute(40, "CanGoForward", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                __builder2.AddAttribute(41, "Description", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<FormLanguageModel>((x => x.Schema.CreateInstanceDialog.SelectUserStepTitle))));
+                __builder2.AddAttribute(40, "CanGoForward", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                __builder2.AddAttribute(41, "Description", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<FormLanguageModel>(x => x.Schema.CreateInstanceDialog.SelectUserStepTitle)));
                 __builder2.AddAttribute(42, "ChildContent",(RenderFragment)((__builder3) =>
                     {
                         __builder3.OpenComponent<MudBlazor.MudText>(43);
-                        __builder3.AddAttribute(44, "Align", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Align>(Align.Center));
-                        __builder3.AddAttribute(45, "Typo", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Typo>(Typo.h6));
+                        __builder3.AddAttribute(44, "Align", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Align>(Align.Center));
+                        __builder3.AddAttribute(45, "Typo", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Typo>(Typo.h6));
                         __builder3.AddAttribute(46,"ChildContent",
                             (RenderFragment)(__builder4 =>
                                 {
@@ -199,8 +199,8 @@ public class CreateFormInstanceBulk : UiElement
                         __builder3.CloseComponent();
                         __builder3.AddMarkupContent(48, "\r\n                ");
                         __builder3.OpenComponent<MudBlazor.MudText>(49);
-                        __builder3.AddAttribute(50, "Align", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Align>(Align.Center));
-                        __builder3.AddAttribute(51, "Typo", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Typo>(Typo.subtitle2));
+                        __builder3.AddAttribute(50, "Align", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Align>(Align.Center));
+                        __builder3.AddAttribute(51, "Typo", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Typo>(Typo.subtitle2));
                         __builder3.AddAttribute(52,
                             "ChildContent",
                             (RenderFragment)(__builder4 =>
@@ -215,14 +215,14 @@ public class CreateFormInstanceBulk : UiElement
                         // nothing has been selected.
                         __builder3.AddAttribute(56,
                             "SummaryText",
-                            (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>((localization.GetString<FormLanguageModel>((x => x.Instance.NotCreateInstanceForSelectedUsers), (object)(this.selectedUsers?.Count ?? 0)))));
-                        __builder3.AddAttribute(57, "DatasourceMethod", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Func<QueryObject, Task<IEnumerable<UserBaseData>>>>(new System.Func<QueryObject, Task<IEnumerable<UserBaseData>>>(this.ReadBulkUsers)));
-                        __builder3.AddAttribute(58, "UsersSelected", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Action<bool>>(new System.Action<bool>(this.UsersSelected)))));
-                        __builder3.AddAttribute(59, "SelectedUsers", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<List<UserBaseData>>(this.selectedUsers));
+                            Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<FormLanguageModel>(x => x.Instance.NotCreateInstanceForSelectedUsers, this.selectedUsers?.Count ?? 0)));
+                        __builder3.AddAttribute(57, "DatasourceMethod", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Func<QueryObject, Task<IEnumerable<UserBaseData>>>>(new System.Func<QueryObject, Task<IEnumerable<UserBaseData>>>(this.ReadBulkUsers)));
+                        __builder3.AddAttribute(58, "UsersSelected", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Action<bool>>(new System.Action<bool>(this.UsersSelected)))));
+                        __builder3.AddAttribute(59, "SelectedUsers", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<List<UserBaseData>>(this.selectedUsers));
                         __builder3.AddAttribute(60, "SelectedUsersChanged",
-                            (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<List<Core.Models.User.UserBaseData>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<List<UserBaseData>>(
-                             (object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(
-                              (object)this, __value =>
+                            Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<List<Core.Models.User.UserBaseData>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<List<UserBaseData>>(
+                             this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(
+                              this, __value =>
                               {
                                   this.selectedUsers = __value;
                                   return;
@@ -238,29 +238,29 @@ public class CreateFormInstanceBulk : UiElement
                 // There is no forward move from the last step, and the Done button is hidden.
                 // Instances are created only from inside SummaryStep, which reports back through
                 // OnSuccessSend.
-                __builder2.AddAttribute(63, "CanGoForward", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
-                __builder2.AddAttribute(64, "Description", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<FormLanguageModel>((x => x.Schema.CreateInstanceDialog.SummaryStep.Title))));
+                __builder2.AddAttribute(63, "CanGoForward", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
+                __builder2.AddAttribute(64, "Description", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<FormLanguageModel>(x => x.Schema.CreateInstanceDialog.SummaryStep.Title)));
                 __builder2.AddAttribute(65,"ChildContent", (RenderFragment)((__builder3) =>
                     {
                         __builder3.OpenComponent<MudBlazor.MudGrid>(66);
-                        __builder3.AddAttribute(67, "Justify", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Justify>(Justify.Center));
+                        __builder3.AddAttribute(67, "Justify", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Justify>(Justify.Center));
                         __builder3.AddAttribute(68,"ChildContent",
                             (RenderFragment)(__builder4 =>
                                     {
                                         __builder4.OpenComponent<MudBlazor.MudItem>(69);
-                                        __builder4.AddAttribute(70, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                                        __builder4.AddAttribute(70, "xs", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
                                         __builder4.AddAttribute(71,
                                             "ChildContent",
                                             (RenderFragment)(__builder5 =>
                                                     {
                                                         __builder5.OpenComponent<MudBlazor.MudCheckBox<bool>>(72);
-                                                        __builder5.AddAttribute(73, "Label", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>((localization.GetString<FormLanguageModel>((x => x.Instance.AssigneeIsSubject)))));
-                                                        __builder5.AddAttribute(74, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(this.assigneeIsSubject));
-                                                        __builder5.AddAttribute(75, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Action<bool>>(Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Action<bool>>((Action<bool>)(__value =>
+                                                        __builder5.AddAttribute(73, "Label", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localization.GetString<FormLanguageModel>(x => x.Instance.AssigneeIsSubject)));
+                                                        __builder5.AddAttribute(74, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(this.assigneeIsSubject));
+                                                        __builder5.AddAttribute(75, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Action<bool>>(__value =>
                                                         {
                                                             this.assigneeIsSubject = __value;
                                                             return;
-                                                        }))))));
+                                                        }))));
                                                         __builder5.CloseComponent();
                                                     }
                                                     )
