@@ -62,7 +62,7 @@ public class CreateFormInstance : UiElement
         if (RenderInCurrentScope)
         {
             __builder.OpenComponent<Velranex.Core.Views.Components.Wizard.Wizard>(0);
-            __builder.AddAttribute(1, "Title", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>((System.Linq.Expressions.Expression<System.Func<Velranex.Form.Models.Language.FormLanguageModel, System.String>>)(x => x.Schema.CreateInstanceDialog.WizardTitle))));
+            __builder.AddAttribute(1, "Title", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>(x => x.Schema.CreateInstanceDialog.WizardTitle)));
             // The built-in done button is hidden because sending happens inside SummaryStep, which
             // calls back into Reset on success.
             __builder.AddAttribute(2, "HideDoneButton", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(true));
@@ -72,13 +72,13 @@ public class CreateFormInstance : UiElement
             // OnSelectedUsersChanged change severity on activestep, so they mark whichever step is
             // active at that moment. Until the wizard reports a step, activestep is null and those
             // calls do nothing.
-            __builder.AddAttribute(5, "ActiveStepChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Velranex.Core.Views.Components.Wizard.WizardStep>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Velranex.Core.Views.Components.Wizard.WizardStep>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, new Action<Velranex.Core.Views.Components.Wizard.WizardStep>(__value => activestep = __value), activestep))));
+            __builder.AddAttribute(5, "ActiveStepChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Velranex.Core.Views.Components.Wizard.WizardStep>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Velranex.Core.Views.Components.Wizard.WizardStep>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, new Action<Velranex.Core.Views.Components.Wizard.WizardStep>(__value => activestep = __value), activestep))));
             __builder.AddAttribute(6, "WizardSteps", new Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
                 __builder2.OpenComponent<Velranex.Core.Views.Components.Wizard.WizardStep>(7);
                 // The first step can only be left once a schema is chosen. Clearing the schema
                 // closes the gate again.
                 __builder2.AddAttribute(8, "CanGoForward", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(selectedSchema != null));
-                __builder2.AddAttribute(9, "Description", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>((System.Linq.Expressions.Expression<System.Func<Velranex.Form.Models.Language.FormLanguageModel, System.String>>)(x => x.Schema.CreateInstanceDialog.SelectShemaStepTitle))));
+                __builder2.AddAttribute(9, "Description", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>(x => x.Schema.CreateInstanceDialog.SelectShemaStepTitle)));
                 __builder2.AddAttribute(10, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<MudBlazor.MudGrid>(11);
                     __builder3.AddAttribute(12, "Justify", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Justify>(Justify.Center));
@@ -94,17 +94,17 @@ public class CreateFormInstance : UiElement
                             // Bound to a method rather than a plain assignment so that choosing or
                             // clearing a schema also updates step severity and, on clear, resets
                             // the wizard.
-                            __builder5.AddAttribute(22, "SelectedValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Velranex.Form.Models.Schema.FormSchemaHeader>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Velranex.Form.Models.Schema.FormSchemaHeader>((object)this, new Action<Velranex.Form.Models.Schema.FormSchemaHeader>(SelectedFormSchemaChanged))));
+                            __builder5.AddAttribute(22, "SelectedValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Velranex.Form.Models.Schema.FormSchemaHeader>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Velranex.Form.Models.Schema.FormSchemaHeader>(this, new Action<Velranex.Form.Models.Schema.FormSchemaHeader>(SelectedFormSchemaChanged))));
                             __builder5.AddAttribute(23, "SelectionMode", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Velranex.Core.Shared.General.VelranexSelectionMode>(VelranexSelectionMode.Single));
                             __builder5.AddAttribute(24, "Required", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(true));
-                            __builder5.AddAttribute(25, "Label", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>((System.Linq.Expressions.Expression<System.Func<Velranex.Form.Models.Language.FormLanguageModel, System.String>>)(x => x.Schema.List.Title))));
-                            __builder5.AddAttribute(26, "RequiredError", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Core.Models.Language.CoreLanguageModel>((System.Linq.Expressions.Expression<System.Func<Velranex.Core.Models.Language.CoreLanguageModel, System.String>>)(x => x.General.MustBeFilled))));
+                            __builder5.AddAttribute(25, "Label", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>(x => x.Schema.List.Title)));
+                            __builder5.AddAttribute(26, "RequiredError", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Core.Models.Language.CoreLanguageModel>(x => x.General.MustBeFilled)));
                             // Clearing the box passes null to SelectedFormSchemaChanged, which
                             // drops the selected users and resets the wizard once it exists.
                             __builder5.AddAttribute(27, "Clearable", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(true));
                             __builder5.AddAttribute(28, "SearchFunc", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Func<System.String, System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<Velranex.Form.Models.Schema.FormSchemaHeader>>>>(value => SearchSchemaHeader(value)));
-                            __builder5.AddAttribute(29, "ErrorText", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Core.Models.Language.CoreLanguageModel>((System.Linq.Expressions.Expression<System.Func<Velranex.Core.Models.Language.CoreLanguageModel, System.String>>)(x => x.General.MustBeFilled))));
-                            __builder5.AddAttribute(30, "Placeholder", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Core.Models.Language.CoreLanguageModel>((System.Linq.Expressions.Expression<System.Func<Velranex.Core.Models.Language.CoreLanguageModel, System.String>>)(x => x.General.PleaseSelect))));
+                            __builder5.AddAttribute(29, "ErrorText", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Core.Models.Language.CoreLanguageModel>(x => x.General.MustBeFilled)));
+                            __builder5.AddAttribute(30, "Placeholder", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Core.Models.Language.CoreLanguageModel>(x => x.General.PleaseSelect)));
                             // A null schema yields null, so the box shows no text. Otherwise the
                             // name goes through localization, and the trailing ?? "" keeps the
                             // result non-null if the lookup itself returns null.
@@ -124,7 +124,7 @@ public class CreateFormInstance : UiElement
                 // With a null list, ?.Count gives null and the lifted comparison is false. A null
                 // list blocks the step just like an empty one, so at least one user is required.
                 __builder2.AddAttribute(34, "CanGoForward", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(selectedUsers?.Count > 0));
-                __builder2.AddAttribute(35, "Description", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>((System.Linq.Expressions.Expression<System.Func<Velranex.Form.Models.Language.FormLanguageModel, System.String>>)(x => x.Schema.CreateInstanceDialog.SelectUserStepTitle))));
+                __builder2.AddAttribute(35, "Description", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>(x => x.Schema.CreateInstanceDialog.SelectUserStepTitle)));
                 __builder2.AddAttribute(36, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<MudBlazor.MudText>(37);
                     __builder3.AddAttribute(38, "Align", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Align>(Align.Center));
@@ -151,7 +151,7 @@ public class CreateFormInstance : UiElement
                     // The list instance received in OnSelectedUsersChanged is stored as is and
                     // handed back here and to SummaryStep.
                     __builder3.AddAttribute(51, "SelectedUsers", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.List<Velranex.Core.Models.User.UserBaseData>>(selectedUsers));
-                    __builder3.AddAttribute(52, "SelectedUsersChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.Collections.Generic.List<Velranex.Core.Models.User.UserBaseData>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Collections.Generic.List<Velranex.Core.Models.User.UserBaseData>>((object)this, new Action<System.Collections.Generic.List<Velranex.Core.Models.User.UserBaseData>>(OnSelectedUsersChanged))));
+                    __builder3.AddAttribute(52, "SelectedUsersChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.Collections.Generic.List<Velranex.Core.Models.User.UserBaseData>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Collections.Generic.List<Velranex.Core.Models.User.UserBaseData>>(this, new Action<System.Collections.Generic.List<Velranex.Core.Models.User.UserBaseData>>(OnSelectedUsersChanged))));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -161,7 +161,7 @@ public class CreateFormInstance : UiElement
                 // The summary is the last step, so forward is always blocked. Completion goes
                 // through SummaryStep's send action instead.
                 __builder2.AddAttribute(55, "CanGoForward", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(false));
-                __builder2.AddAttribute(56, "Description", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>((System.Linq.Expressions.Expression<System.Func<Velranex.Form.Models.Language.FormLanguageModel, System.String>>)(x => x.Schema.CreateInstanceDialog.SummaryStep.Title))));
+                __builder2.AddAttribute(56, "Description", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>(x => x.Schema.CreateInstanceDialog.SummaryStep.Title)));
                 __builder2.AddAttribute(57, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<MudBlazor.MudGrid>(58);
                     __builder3.AddAttribute(59, "Justify", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Justify>(Justify.Center));
@@ -173,11 +173,11 @@ public class CreateFormInstance : UiElement
                         __builder4.AddAttribute(65, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
                             __builder5.OpenComponent<Velranex.Core.Views.Components.User.VelranexUserSelector>(66);
                             __builder5.AddAttribute(67, "Class", "flex-1 d-flex");
-                            __builder5.AddAttribute(68, "Placeholder", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Core.Models.Language.CoreLanguageModel>((System.Linq.Expressions.Expression<System.Func<Velranex.Core.Models.Language.CoreLanguageModel, System.String>>)(x => x.General.PleaseSelect))));
-                            __builder5.AddAttribute(69, "Label", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>((System.Linq.Expressions.Expression<System.Func<Velranex.Form.Models.Language.FormLanguageModel, System.String>>)(x => x.Instance.List.Subject))));
+                            __builder5.AddAttribute(68, "Placeholder", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Core.Models.Language.CoreLanguageModel>(x => x.General.PleaseSelect)));
+                            __builder5.AddAttribute(69, "Label", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>(x => x.Instance.List.Subject)));
                             __builder5.AddAttribute(70, "UserSearchDisplayProperties", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.List<Velranex.Core.Shared.User.UserDisplayProperty>>(subjectUserSearchProperties));
                             __builder5.AddAttribute(71, "SelectedUser", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Velranex.Core.Models.User.UserBaseData>(SelectedSubjectUser));
-                            __builder5.AddAttribute(72, "SelectedUserChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Velranex.Core.Models.User.UserBaseData>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Velranex.Core.Models.User.UserBaseData>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, (Velranex.Core.Models.User.UserBaseData __value) => SelectedSubjectUser = __value, SelectedSubjectUser))));
+                            __builder5.AddAttribute(72, "SelectedUserChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Velranex.Core.Models.User.UserBaseData>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Velranex.Core.Models.User.UserBaseData>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, (Velranex.Core.Models.User.UserBaseData __value) => SelectedSubjectUser = __value, SelectedSubjectUser))));
                             __builder5.CloseComponent();
                         }
                         ));
@@ -190,11 +190,11 @@ public class CreateFormInstance : UiElement
                         __builder4.AddAttribute(78, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
                             __builder5.OpenComponent<Velranex.Core.Views.Components.User.VelranexUserSelector>(79);
                             __builder5.AddAttribute(80, "Class", "flex-1 d-flex");
-                            __builder5.AddAttribute(81, "Placeholder", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Core.Models.Language.CoreLanguageModel>((System.Linq.Expressions.Expression<System.Func<Velranex.Core.Models.Language.CoreLanguageModel, System.String>>)(x => x.General.PleaseSelect))));
-                            __builder5.AddAttribute(82, "Label", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>((System.Linq.Expressions.Expression<System.Func<Velranex.Form.Models.Language.FormLanguageModel, System.String>>)(x => x.Instance.List.Approver))));
+                            __builder5.AddAttribute(81, "Placeholder", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Core.Models.Language.CoreLanguageModel>(x => x.General.PleaseSelect)));
+                            __builder5.AddAttribute(82, "Label", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(localization.GetString<Velranex.Form.Models.Language.FormLanguageModel>(x => x.Instance.List.Approver)));
                             __builder5.AddAttribute(83, "UserSearchDisplayProperties", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.List<Velranex.Core.Shared.User.UserDisplayProperty>>(approverUserSearchProperties));
                             __builder5.AddAttribute(84, "SelectedUser", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Velranex.Core.Models.User.UserBaseData>(SelectedApproverUser));
-                            __builder5.AddAttribute(85, "SelectedUserChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Velranex.Core.Models.User.UserBaseData>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Velranex.Core.Models.User.UserBaseData>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, (Velranex.Core.Models.User.UserBaseData __value) => SelectedApproverUser = __value, SelectedApproverUser))));
+                            __builder5.AddAttribute(85, "SelectedUserChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Velranex.Core.Models.User.UserBaseData>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Velranex.Core.Models.User.UserBaseData>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, (Velranex.Core.Models.User.UserBaseData __value) => SelectedApproverUser = __value, SelectedApproverUser))));
                             __builder5.CloseComponent();
                         }
                         ));
@@ -216,7 +216,7 @@ public class CreateFormInstance : UiElement
                         __builder3.AddAttribute(91, "SchemaType", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Velranex.Form.Shared.FormType>(selectedSchema.Type));
                         // A successful send resets the page through Reset. That clears the schema
                         // and users and puts the wizard back to its start.
-                        __builder3.AddAttribute(92, "OnSuccessSend", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object)this, new Action(Reset))));
+                        __builder3.AddAttribute(92, "OnSuccessSend", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, new Action(Reset))));
                         __builder3.AddAttribute(93, "Users", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.List<Velranex.Core.Models.User.UserBaseData>>(selectedUsers));
                         __builder3.CloseComponent();
                     }
