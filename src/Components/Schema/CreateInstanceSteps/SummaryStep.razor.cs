@@ -181,7 +181,7 @@ namespace Velranex.Form.Views.Components.Schema.CreateInstanceSteps
                 grid.AddAttribute(54, "ChildContent", (RenderFragment)(item =>
                 {
                     item.OpenComponent<MudStack>(55);
-                    item.AddAttribute(56, "AlignItems", (AlignItems?)AlignItems.Center);
+                    item.AddAttribute(56, "AlignItems", AlignItems.Center);
                     item.AddAttribute(57, "ChildContent", (RenderFragment)(stack =>
                     {
                         if (!Bulk)
