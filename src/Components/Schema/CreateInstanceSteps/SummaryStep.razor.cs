@@ -246,7 +246,7 @@ namespace Velranex.Form.Views.Components.Schema.CreateInstanceSteps
             // for the whole round trip.
             isLoading = true;
 
-            var x = new CreateFormInstanceBulk
+            var create = new CreateFormInstanceBulk
             {
                 AssigneeQuery = UserFilter.Target,
                 UserIdColumnSelector = UserFilter.Columns,
@@ -255,16 +255,16 @@ namespace Velranex.Form.Views.Components.Schema.CreateInstanceSteps
 
             // When no task is wanted, all three task fields are cleared, so dates still held by
             // the hidden pickers are not sent. HardDeadline is then null, not false.
-            x.Deadline = taskNeeded ? deadline : null;
-            x.HardDeadline = taskNeeded ? hardDeadline : null;
-            x.StartTime = taskNeeded ? startTime : null;
+            create.Deadline = taskNeeded ? deadline : null;
+            create.HardDeadline = taskNeeded ? hardDeadline : null;
+            create.StartTime = taskNeeded ? startTime : null;
 
-            x.TaskNeeded = taskNeeded;
+            create.TaskNeeded = taskNeeded;
             // An unset AssigneeIsSubject is sent as false. Only the bulk request carries this
             // flag.
-            x.AssigneeIsSubject = AssigneeIsSubject ?? false;
+            create.AssigneeIsSubject = AssigneeIsSubject ?? false;
 
-            var result = await queryService.CreateFormInstanceBulk(x, 
+            var result = await queryService.CreateFormInstanceBulk(create, 
                 result => DefaultErrorProvider.ShowDefaultSuccessMessage(result, popupService));
 
             isLoading = false;
