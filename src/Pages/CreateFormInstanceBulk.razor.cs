@@ -114,7 +114,6 @@ public class CreateFormInstanceBulk : UiElement
               this, __value =>
               {
                   this.activestep = __value;
-                  return;
               }
               , this.activestep))));
             __builder.AddAttribute(6, "WizardSteps",(Microsoft.AspNetCore.Components.RenderFragment)(__builder2 =>
@@ -225,7 +224,6 @@ public class CreateFormInstanceBulk : UiElement
                               this, __value =>
                               {
                                   this.selectedUsers = __value;
-                                  return;
                               }
                               , this.selectedUsers))));
                         __builder3.CloseComponent();
@@ -259,7 +257,6 @@ public class CreateFormInstanceBulk : UiElement
                                                         __builder5.AddAttribute(75, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Action<bool>>(__value =>
                                                         {
                                                             this.assigneeIsSubject = __value;
-                                                            return;
                                                         }))));
                                                         __builder5.CloseComponent();
                                                     }
@@ -272,7 +269,7 @@ public class CreateFormInstanceBulk : UiElement
                         __builder3.CloseComponent();
                         // SummaryStep reads selectedSchema.EntryId and Type directly, so it is
                         // rendered only while a template is chosen.
-                        if ((this.selectedSchema != null))
+                        if (this.selectedSchema != null)
                         {
                             __builder3.OpenComponent<Velranex.Form.Views.Components.Schema.CreateInstanceSteps.SummaryStep>(76);
 
@@ -340,7 +337,7 @@ public class CreateFormInstanceBulk : UiElement
             this.wizard.Reset();
         }
 
-        if ((this.selectedSchema != null))
+        if (this.selectedSchema != null)
         {
             // The active step is unknown until the wizard reports one. Until then the severity
             // update and refresh do nothing.
